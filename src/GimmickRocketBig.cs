@@ -1,0 +1,161 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class GimmickRocketBig : BaseGimmick
+{
+    [SerializeField] protected GameObject _rocketChildPrefab;
+
+    public GimmickRocketBig()
+    {
+
+    }
+
+    public override eGimmickType GetGimmickType()
+    {
+        return eGimmickType.RocketBig;
+    }
+
+    protected override void Awake()
+    {
+        base.Awake();
+
+        _maxHp = 60.0f;
+        _hp = _maxHp;
+        _onaka = 0.0f;
+    }
+
+    protected override void Start()
+    {
+        base.Start();
+    }
+
+    protected override void Update()
+    {
+        base.Update();
+
+        UpdateNekoGet();
+        UpdateHP();
+    }
+
+    /// <summary>
+    /// 窯内のネコ取得
+    /// </summary>
+    private void UpdateNekoGet()
+    {
+        bool isGetNeko = false;
+
+        if (SingletonMonoBehaviour<BactManager>.Instance) {
+            List<NekoBact> nekoList = SingletonMonoBehaviour<BactManager>.Instance.GetNekoBactList();
+            List<NekoBact> getList = new List<NekoBact>();
+            List<InuBact> inuList = SingletonMonoBehaviour<BactManager>.Instance.GetInuBactList();
+            if (inuList == null) {
+                return;
+            }
+            if (inuList.Count == 0) {
+                return;
+            }
+            int defLeft = 0;
+            int defTop = 0;
+            int defRight = 0;
+            int defBottom = 0;
+
+            float size = 0;
+            float half = 0;
+            int targetLeft = 0;
+            int targetTop = 0;
+            int targetRight = 0;
+            int targetBottom = 0;
+            Vector3 pos = _pos;
+            half = 64.0f;
+            defLeft = (int)(pos.x - half);
+            defTop = (int)(pos.y - half);
+            defRight = (int)(pos.x + half);
+            defBottom = (int)(pos.y + half);
+
+            foreach (var neko in nekoList) {
+                if (neko == null) {
+                    continue;
+                }
+
+                size = neko.Size * neko.Pixel * 0.5f;
+                targetLeft = (int)(neko.Pos.x - size);
+                targetTop = (int)(neko.Pos.y - size);
+                targetRight = (int)(neko.Pos.x + size);
+                targetBottom = (int)(neko.Pos.y + size);
+                if (Common.IsHitRect(defLeft, defRight, defTop, defBottom, targetLeft, targetRight, targetTop, targetBottom)) { // 当たるか
+                    getList.Add(neko);
+                    if (neko.IsTraining) {
+                        _onaka += 2.0f;
+                    } else {
+                        _onaka += 1.0f;
+                    }
+
+                    if (SingletonMonoBehaviour<ParticleManager>.Instance) {
+                        SingletonMonoBehaviour<ParticleManager>.Instance.Emit(ParticleManager.eType.NekoBomb, neko.Pos, 1.0f);
+                    }
+
+                    isGetNeko = true;
+                }
+            }
+
+            for (int i = 0; i < getList.Count; i++) {
+                getList[i].ForceDestroy();
+            }
+        }
+
+        if (isGetNeko) {
+            SetShock(1.25f);
+            if (SingletonMonoBehaviour<SoundManager>.Instance) {
+                SingletonMonoBehaviour<SoundManager>.Instance.PlaySE(SoundManager.SE_Type.GimmickBombIn, 0, 0, false);
+            }
+        }
+
+        if (_onaka >= 10.0f) {
+            _onaka -= 10.0f;
+            ExecShoot();
+        }
+    }
+
+    private void ExecShoot()
+    {
+        if (_rocketChildPrefab == null) {
+            return;
+        }
+        if (SingletonMonoBehaviour<GameField>.Instance == null) {
+            return;
+        }
+        Transform parent = SingletonMonoBehaviour<GameField>.Instance.GetFieldTransform();
+        if (parent == null) {
+            return;
+        }
+
+        GameObject obj = Object.Instantiate(_rocketChildPrefab);
+        Common.SetParent2D(obj.transform, parent);
+
+        BaseObject script = obj.GetComponent<BaseObject>();
+        if (script) {
+            script.Pos = _pos;
+        }
+
+        if (SingletonMonoBehaviour<SoundManager>.Instance) {
+            SingletonMonoBehaviour<SoundManager>.Instance.PlaySE(SoundManager.SE_Type.GimmickNekoShoot, 0, 0, true);
+        }
+    }
+
+    /// <summary>
+    /// 寿命更新
+    /// </summary>
+    private void UpdateHP()
+    {
+        _hp -= Time.deltaTime;
+        UpdateGauge((int)_hp, (int)_maxHp);
+
+        if (_hp <= 0.0f) {
+            if (SingletonMonoBehaviour<BactManager>.Instance) {
+                SingletonMonoBehaviour<BactManager>.Instance.RemoveGimmick(this);
+            }
+            GameObject.Destroy(gameObject);
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// ポップアップを生成するフラグノード
+/// </summary>
+public class PopupNode : MonoBehaviour
+{
+}
