@@ -1,6 +1,7 @@
 /*
- * Exposes two authentication flags that start false, and static ShowLeaderboardUI and ReportScore
- * calls whose bodies are empty.
+ * Authenticates the local user through Unity's Social API on Awake and records the end and the
+ * result in two flags; ShowLeaderboardUI shows the leaderboard and ReportScore reports a score to
+ * the board GPGSIds.leaderboard.
  */
 using UnityEngine;
 
@@ -27,6 +28,11 @@ public class DefaultLeaderboad : SingletonMonoBehaviour<DefaultLeaderboad>
 	protected override void Awake()
 	{
 		base.Awake();
+		Social.localUser.Authenticate( ( bool success ) =>
+		{
+			_endAuthenticate = true;
+			_resultAuthenticate = success;
+		} );
 	}
 
 	// Use this for initialization
@@ -41,9 +47,11 @@ public class DefaultLeaderboad : SingletonMonoBehaviour<DefaultLeaderboad>
 
 	public static void ShowLeaderboardUI()
 	{
+		Social.ShowLeaderboardUI();
 	}
 
 	public static void ReportScore( eRankingType type, long score )
 	{
+		Social.ReportScore( score, GPGSIds.leaderboard, ( bool success ) => {} );
 	}
 }

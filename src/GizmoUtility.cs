@@ -23,6 +23,14 @@ public class GizmoUtility : MonoBehaviour
     [SerializeField]
     Color _gizmoColor = new Color(1.0f, 0.0f, 0.0f, 0.5f);
 
+    void OnDrawGizmos()
+    {
+        if (_enableDraw)
+        {
+            DrawBoxCollider(transform.position, _drawTargetBoxCollider, _gizmoColor);
+        }
+    }
+
     public static void DrawBoxCollider(Vector3 pos, BoxCollider boxCollider, Color color)
     {
         if (boxCollider == null)

@@ -318,6 +318,7 @@ public class NekoBact : BaseBact {
 	}
 
 	public void ChangeBactType( eBactType type ) {
+		_currentNekoType = type;
 		ChangeSprite( type );
 	}
 
