@@ -24,6 +24,13 @@ public sealed class Game : IDisposable
         _player.Boot(Dir);
     }
 
+    /// Quits and starts the game again on the same data folder.
+    public Game Restart()
+    {
+        _player.Boot(Dir);
+        return this;
+    }
+
     public string MainFile => Path.Combine(Dir, "nekobaku.nyan");
 
     /// What the stand-ins and the game wrote to the console so far.
