@@ -128,7 +128,7 @@ namespace UnityEngine
         public float spatialBlend { get; set; }
 
         /// Plays from Play (or after PlayDelayed's delay) until the clip has run, unless it loops.
-        public bool isPlaying => _playing && clip != null && (loop || Time.time < _start + clip.length);
+        public bool isPlaying => _playing && clip != null && Time.time >= _start && (loop || Time.time < _start + clip.length);
 
         public void Play() => PlayDelayed(0f);
 
