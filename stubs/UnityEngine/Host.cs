@@ -57,8 +57,6 @@ namespace UnityEngine
             else Input.keys.Remove(key);
         }
 
-        public static bool IsKeyHeld(KeyCode key) => Input.keys.Contains(key);
-
         public static void RunFrame()
         {
             frame++;

@@ -38,8 +38,6 @@ namespace UnityEngine
 
         public override int GetHashCode() => System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
 
-        public override string ToString() => name;
-
         public static void Destroy(Object obj)
         {
             if (Alive(obj)) Host.pendingDestroy.Add(obj);

@@ -43,11 +43,7 @@ namespace UnityEngine
     public enum KeyCode
     {
         None,
-        Return,
-        Escape,
-        Space,
         LeftShift,
-        RightShift,
     }
 
     public static class Input
