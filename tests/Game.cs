@@ -84,5 +84,6 @@ public sealed class Game : IDisposable
     {
         Console.SetOut(_stdout);
         Directory.Delete(Dir, true);
+        Assert.DoesNotContain("Exception", Output);
     }
 }
