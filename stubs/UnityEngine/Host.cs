@@ -186,7 +186,6 @@ namespace UnityEngine
             c.destroyed = true;
             if (!(c is Transform)) c.gameObject.components.Remove(c);
             if (c is MonoBehaviour b) behaviours.Remove(b);
-            coroutines.RemoveAll(co => co.owner == (object)c);
         }
     }
 }
