@@ -20,7 +20,7 @@ namespace UnityEngine
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static string pendingScene;
         static int frame;
-        static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
+        static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
 
         /// Every live object, roots in order and each one's children depth first (draw order).
         public static IEnumerable<GameObject> Walk() => roots.ToList().SelectMany(Subtree);
@@ -100,7 +100,7 @@ namespace UnityEngine
         /// logged and the frame goes on.
         public static void Call(object target, string name, params object[] args)
         {
-            var key = (target.GetType(), name);
+            var key = (target.GetType(), name, args.Length);
             if (!methods.TryGetValue(key, out var method))
             {
                 for (var t = target.GetType(); t != null && method == null; t = t.BaseType)
