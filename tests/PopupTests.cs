@@ -119,13 +119,13 @@ public class PopupTests
     }
 
     [Fact]
-    public void SharingTheScreenPostsAScreenshotFromTheDataFolder()
+    public void SharingTheScreenPostsOnceTheScreenshotIsWrittenAndIgnoresPressesMeanwhile()
     {
         using (var game = new Game(Game.PlayedBefore()).ToMain())
         {
-            game.Run("click Share");
+            game.Run("click Share", "click Share", "wait 0.1");
             var shot = Directory.GetFiles(Path.Combine(game.Dir, "temp"), "*.png").Single();
-            Assert.Contains("image: " + shot, game.Output);
+            Assert.Single(game.Output.Split('\n'), line => line.StartsWith("PostTwitter:") && line.EndsWith("image: " + shot));
             Assert.Equal(new byte[] { 137, 80, 78, 71 }, File.ReadAllBytes(shot).Take(4));
         }
     }

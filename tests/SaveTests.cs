@@ -80,7 +80,7 @@ public class SaveTests
         using (var game = new Game(save).ToMain())
         {
             Assert.Equal(4, GameManager.GetInuAppearMAX());
-            Assert.Equal(2, Game.Bacts.GetInuBactNum());
+            Assert.Equal(3, Game.Bacts.GetInuBactNum());
             game.Run("pause", "resume", "wait 0.1");
             Assert.Equal(4, Game.Bacts.GetInuBactNum());
             game.Run("pause", "resume", "wait 0.1");

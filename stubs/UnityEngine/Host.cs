@@ -1,5 +1,6 @@
 // Stands in for Unity's engine: the player loop. Awake on activation, Start before the first
-// Update, Update, coroutines, OnGUI, then end-of-frame Destroy and scene loads; OnApplicationPause.
+// Update, Update, coroutines, OnGUI, then end-of-frame Destroy, screenshots and scene loads;
+// OnApplicationPause, with false just after Awake as Unity sends it at start.
 // The player (the start) drives it: it runs frames, sets the input and reads the objects.
 using System;
 using System.Collections;
@@ -36,6 +37,7 @@ namespace UnityEngine
             pendingDestroy.Clear();
             coroutines.Clear();
             pendingScene = null;
+            Application.screenshots.Clear();
             frame = 0;
             Time.Reset();
             Input.Reset();
@@ -79,6 +81,7 @@ namespace UnityEngine
                 if (obj is GameObject go) DestroyNow(go);
                 else if (obj is Component c && !(c is Transform) && !c.destroyed) RemoveComponent(c);
             }
+            Application.WriteScreenshots();
             if (pendingScene != null) LoadScene(pendingScene);
             Input.down = false;
         }
@@ -143,6 +146,7 @@ namespace UnityEngine
             if (!(c is MonoBehaviour b)) return;
             behaviours.Add(b);
             Call(b, "Awake");
+            Call(b, "OnApplicationPause", false);
         }
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)

@@ -78,10 +78,16 @@ namespace UnityEngine
 
         public static void OpenURL(string url) => Console.WriteLine("OpenURL: " + url);
 
-        /// Writes a blank PNG of the screen's size under persistentDataPath.
-        public static void CaptureScreenshot(string filename)
+        internal static readonly List<string> screenshots = new List<string>();
+
+        /// Notes the file; at the end of the frame a blank PNG of the screen's size is written there,
+        /// under persistentDataPath.
+        public static void CaptureScreenshot(string filename) => screenshots.Add(Path.Combine(persistentDataPath, filename));
+
+        internal static void WriteScreenshots()
         {
-            File.WriteAllBytes(Path.Combine(persistentDataPath, filename), new Texture2D(Screen.width, Screen.height).EncodeToPNG());
+            foreach (var path in screenshots) File.WriteAllBytes(path, new Texture2D(Screen.width, Screen.height).EncodeToPNG());
+            screenshots.Clear();
         }
     }
 
