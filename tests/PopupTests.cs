@@ -17,8 +17,9 @@ public class PopupTests
             game.Run("click Zukan", "wait 0.1");
             var screen = game.Look();
             Assert.Contains("text Pauge: 1/7", screen);
-            Assert.True(GameObject.Find("New2"), "Kitty is new");
-            Assert.False(GameObject.Find("New3"));
+            Assert.Contains("image Neko2: neko_Kitty\nimage Neko3: neko_Cha black", screen);
+            Assert.Contains("image New2: new", screen);
+            Assert.DoesNotContain("New3", screen);
             Assert.Equal("no button Neko3 shows", game.Run("click Neko3"));
             game.Run("click Neko2", "wait 0.1");
             screen = game.Look();
