@@ -144,9 +144,19 @@ public class SaveDataManager : SingletonMonoBehaviour<SaveDataManager>
 		{
 			return;
 		}
-		// A false result means the temporary file could not be read back; the player then gets an
-		// OK dialog asking them to check device storage.
-		if(SingletonMonoBehaviour<SaveDataManager>.Instance.ExecGlobalSave() == false)
+		// A false result means the temporary file could not be read back, and a file that cannot
+		// be written counts the same; the player then gets an OK dialog asking them to check
+		// device storage.
+		bool saved;
+		try
+		{
+			saved = SingletonMonoBehaviour<SaveDataManager>.Instance.ExecGlobalSave();
+		}
+		catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
+		{
+			saved = false;
+		}
+		if(saved == false)
 		{
 			//保存に失敗したことを通知
 			if(SingletonMonoBehaviour<PopupManager>.Instance)
@@ -262,37 +272,46 @@ public class SaveDataManager : SingletonMonoBehaviour<SaveDataManager>
 		byte[] ivByte = null;
 		byte[] saveTextByte = null;
 		
-		using (var fs = new FileStream(path, FileMode.Open, FileAccess.Read))
-		using (var br = new BinaryReader(fs))
+		// A damaged file (cut short, or not the expected layout or JSON) also gives null, so Awake
+		// goes on to the backup and a save's read-back check fails.
+		try
 		{
-			// This branch must match the layout ExecGlobalSave wrote: two length-prefixed byte
-			// blocks when encrypted, one BinaryReader string otherwise.
+			using (var fs = new FileStream(path, FileMode.Open, FileAccess.Read))
+			using (var br = new BinaryReader(fs))
+			{
+				// This branch must match the layout ExecGlobalSave wrote: two length-prefixed byte
+				// blocks when encrypted, one BinaryReader string otherwise.
+				if(EnableEncrypt)
+				{
+					//暗号化済みで保存されているとき
+					int chunkSize = br.ReadInt32();
+					ivByte = br.ReadBytes(chunkSize);
+					chunkSize = br.ReadInt32();
+					saveTextByte = br.ReadBytes(chunkSize);
+				}
+				else
+				{
+					//jsonで読み込む場合
+					json = br.ReadString();
+				}
+			}
 			if(EnableEncrypt)
 			{
-				//暗号化済みで保存されているとき
-				int chunkSize = br.ReadInt32();
-				ivByte = br.ReadBytes(chunkSize);
-				chunkSize = br.ReadInt32();
-				saveTextByte = br.ReadBytes(chunkSize);
+				// Both blocks were stored as UTF-8 of ASCII text, so decoding them gives back the same
+				// IV and Base64 strings the saver produced.
+				string setIV = System.Text.Encoding.UTF8.GetString(ivByte);
+				string setSaveText = System.Text.Encoding.UTF8.GetString(saveTextByte);
+				//復号化
+				DecryptAesBase64(setSaveText, setIV, out json);
 			}
-			else
-			{
-				//jsonで読み込む場合
-				json = br.ReadString();
-			}
-		}
-		if(EnableEncrypt)
-		{
-			// Both blocks were stored as UTF-8 of ASCII text, so decoding them gives back the same
-			// IV and Base64 strings the saver produced.
-			string setIV = System.Text.Encoding.UTF8.GetString(ivByte);
-			string setSaveText = System.Text.Encoding.UTF8.GetString(saveTextByte);
-			//復号化
-			DecryptAesBase64(setSaveText, setIV, out json);
-		}
 
-		//デシリアライズしてセーブデータ取得
-		return JsonUtility.FromJson<SaveDataGlobal>(json);
+			//デシリアライズしてセーブデータ取得
+			return JsonUtility.FromJson<SaveDataGlobal>(json);
+		}
+		catch
+		{
+			return null;
+		}
 	}
 
 	/// <summary>

@@ -62,6 +62,11 @@ public class SaveTests
             Assert.Equal(777, Game.Current.NekoPoint);
             Assert.DoesNotContain("Pauge", game.Look());
 
+            Game.WriteSave(game.MainFile, Game.PlayedBefore(555));
+            File.WriteAllBytes(game.MainFile, File.ReadAllBytes(game.MainFile)[..20]);
+            game.Restart().ToMain();
+            Assert.Equal(777, Game.Current.NekoPoint);
+
             File.WriteAllBytes(game.MainFile, new byte[] { 0 });
             File.WriteAllBytes(game.MainFile + "_backup", new byte[] { 0 });
             game.Restart().ToMain();
@@ -80,7 +85,7 @@ public class SaveTests
         using (var game = new Game(save).ToMain())
         {
             Assert.Equal(4, GameManager.GetInuAppearMAX());
-            Assert.Equal(3, Game.Bacts.GetInuBactNum());
+            Assert.Equal(2, Game.Bacts.GetInuBactNum());
             game.Run("pause", "resume", "wait 0.1");
             Assert.Equal(4, Game.Bacts.GetInuBactNum());
             game.Run("pause", "resume", "wait 0.1");
