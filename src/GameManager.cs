@@ -43,6 +43,10 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
 
     //セーブして更新した時間
     protected float _saveTimer = 0.0f;
+
+    // Set in Start: Unity also sends OnApplicationPause(false) after Awake, before Start has
+    // loaded the saved objects, and Start adds the dogs for that time itself.
+    protected bool _isStarted = false;
     #endregion
 
     #region PROPERTY
@@ -399,7 +403,7 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
 
     private void OnApplicationPause(bool pause)
     {
-        if (!pause)
+        if (!pause && _isStarted)
         {
             SaveDataGlobal data = SaveDataManager.GetCurrentSaveData ();
             if (data != null) {
@@ -412,6 +416,8 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
 
     private void Start()
     {
+        _isStarted = true;
+
         //セーブからフィールド上のオブジェクト生成
         SetFieldObjectFromSaveData();
 
