@@ -31,13 +31,13 @@ public class SingletonMonoBehaviour <T> : MonoBehaviour
 
 	protected virtual void Awake ()
 	{
-		if(_dontDestroyOnLoad)
+		// 他のGameObjectにアタッチされているか調べる
+		// アタッチされている場合は破棄する。
+		// Only the instance that is kept is carried across scene loads.
+		if(CheckInstance() && _dontDestroyOnLoad)
 		{
 			DontDestroyOnLoad(gameObject);
 		}
-		// 他のGameObjectにアタッチされているか調べる
-		// アタッチされている場合は破棄する。
-		CheckInstance();
 	}
 
 	protected bool CheckInstance()

@@ -73,6 +73,11 @@ public class SoundManager : SingletonMonoBehaviour <SoundManager>
 	protected override void Awake()
 	{
 		base.Awake();
+		// A duplicate that base.Awake is destroying gets no sources of its own.
+		if (this != Instance)
+		{
+			return;
+		}
 
 		// Soruce生成
 		m_f32PlayTime = new float[m_MaxPlaySe];
@@ -285,7 +290,7 @@ public class SoundManager : SingletonMonoBehaviour <SoundManager>
 				{
 					continue;
 				}
-				if(source.isPlaying && source.clip == m_AudioClipSE[i])
+				if(source.isPlaying && i < m_AudioClipSE.Length && source.clip == m_AudioClipSE[i])
 				{
 					m_bIsPlayingSE[i] = true;
 				}
