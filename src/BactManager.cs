@@ -152,7 +152,7 @@ public class BactManager : SingletonMonoBehaviour<BactManager>
 				break;
 			}
 		}
-		Transform fieldTransform = GameField.Instance.GetFieldTransform();
+		Transform fieldTransform = GameField.Instance ? GameField.Instance.GetFieldTransform() : null;
 		if( fieldTransform == null )
 		{
 			return null;

@@ -213,7 +213,7 @@ public class DrawNumber : MonoBehaviour
 
                 offsetX -= _oneNumWidth * 0.5f;
             }
-            else if (i >= (length - showZeroNum))
+            else if (i >= int_array.Length)
             {
                 type_u = 0;
             }

@@ -44,7 +44,7 @@ public class GimmickLaserInu : BaseGimmick
                     _laser.transform.localEulerAngles = new Vector3(0.0f, 0.0f, -_laserAngle + 180.0f);
                 }
                 if (_halo) {
-                    float scale = Mathf.Sin(_laserAngle) * 0.5f;
+                    float scale = Mathf.Sin(_laserAngle * Mathf.Deg2Rad) * 0.5f;
                     _halo.transform.localScale = new Vector3(0.5f + scale, 0.5f + scale, _laserAngle);
                 }
 

@@ -440,7 +440,7 @@ public class NekoBact : BaseBact {
 		cnt = -1;
 		BaseGimmick gimmick = null;
 		for ( int i = 0; i < objArr.Length; i++ ) {
-			if ( objArr == null ) {
+			if ( objArr[ i ] == null ) {
 				continue;
 			}
 			if ( _splitCount >= t_maxSplit && objArr[ i ].GetObjectType() == BaseObject.eType.Food ) {

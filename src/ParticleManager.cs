@@ -54,7 +54,7 @@ public class ParticleManager : SingletonMonoBehaviour<ParticleManager>
         }
 
         trans.parent = fieldTransform;
-        trans.localScale = Vector3.one;
+        trans.localScale = Vector3.one * scale;
         trans.localPosition = pos;
     }
 

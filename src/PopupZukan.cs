@@ -166,6 +166,7 @@ public class PopupZukan : Popup
         {
             // 押されたらNEWの判定を解除する
             saveDataGlobal.ListIsNewRareNeko.Remove( (int)GetBactTypeFromID(id) );
+            ChangeButtonAndSprite( id, GetBactTypeFromID(id) );
         }
     }
     
