@@ -151,8 +151,8 @@ public class BaseObject : MonoBehaviour
 		}
 		_pos += _otherMove;
 		_otherMove *= 0.9f;
-		float mag = _otherMove.x * _otherMove.x + _otherMove.y * _otherMove.y;
-		if( mag < 0.01f )
+		float sqrMag = _otherMove.x * _otherMove.x + _otherMove.y * _otherMove.y;
+		if( sqrMag < 0.01f )
 		{
 			_otherMove = Vector3.zero;
 		}
@@ -160,8 +160,8 @@ public class BaseObject : MonoBehaviour
 	protected void UpdateScaleAnim( float speed )
 	{
 		_scaleTimer += ( speed ) * Time.deltaTime;
-		float n = _size + Mathf.Sin( _scaleTimer * 20f ) * _size * 0.1f;
-		this.transform.localScale = new Vector3( n, n, n );
+		float scale = _size + Mathf.Sin( _scaleTimer * 20f ) * _size * 0.1f;
+		this.transform.localScale = new Vector3( scale, scale, scale );
 	}
 	protected void SetBreakPower( float halfLength, float powerRate = 0.1f, int damage = 0 )
 	{
@@ -204,7 +204,7 @@ public class BaseObject : MonoBehaviour
 								continue;
 							}
 						}
-						Vector2 vec = (Vector2)( com.Pos - _pos );
+						Vector2 vec = com.Pos - _pos;
 						float mag = vec.magnitude;
 						if( mag == 0f )
 						{
@@ -281,7 +281,7 @@ public class BaseObject : MonoBehaviour
 					if( Common.IsHitRect( left, right, top, bottom, left2, right2, top2, bottom2 ) == true )
 					{
 						// 押し合いの力を計算
-						Vector2 vec = (Vector2)( com.Pos - _pos );
+						Vector2 vec = com.Pos - _pos;
 						float mag = vec.magnitude;
 						if( mag == 0f )
 						{

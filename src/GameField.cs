@@ -94,7 +94,7 @@ public class GameField : SingletonMonoBehaviour<GameField>
 					bottom2 = (int)(com.Pos.y + half);
 					if( Common.IsHitRect( left, right, top, bottom, left2, right2, top2, bottom2 ) == true )
 					{
-						Vector2 vec = (Vector2)( com.Pos - posInField );
+						Vector2 vec = com.Pos - posInField;
 						float mag = vec.magnitude;
 						if( mag == 0f )
 						{

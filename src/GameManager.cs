@@ -39,7 +39,7 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
 
     //敵とかの出現
     protected float _enemyAppearTimer = 0.0f;
-    protected float _friendenemyAppearTimer = 0.0f;
+    protected float _friendAppearTimer = 0.0f;
 
     //セーブして更新した時間
     protected float _saveTimer = 0.0f;
@@ -84,70 +84,70 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
             hp += neko.HP;
         }
 
-        int num = 1;
+        int appearMax = 1;
         if (hp < 100)
         {
-            num = 1;
+            appearMax = 1;
         }
         else if (hp < 150)
         {
-            num = 2;
+            appearMax = 2;
         }
         else if (hp < 250)
         {
-            num = 3;
+            appearMax = 3;
         }
         else if (hp < 500)
         {
-            num = 4;
+            appearMax = 4;
         }
         else if (hp < 750)
         {
-            num = 5;
+            appearMax = 5;
         }
         else if (hp < 1000)
         {
-            num = 6;
+            appearMax = 6;
         }
         else if (hp < 1250)
         {
-            num = 7;
+            appearMax = 7;
         }
         else if (hp < 1500)
         {
-            num = 8;
+            appearMax = 8;
         }
         else if (hp < 1750)
         {
-            num = 9;
+            appearMax = 9;
         }
         else if (hp < 2000)
         {
-            num = 10;
+            appearMax = 10;
         }
         else if (hp < 2500)
         {
-            num = 11;
+            appearMax = 11;
         }
         else if (hp < 3000)
         {
-            num = 12;
+            appearMax = 12;
         }
         else if (hp < 3500)
         {
-            num = 13;
+            appearMax = 13;
         }
         else if (hp < 4000)
         {
-            num = 14;
+            appearMax = 14;
         }
         else if (hp < 4500)
         {
-            num = 15;
+            appearMax = 15;
         }
         else
         {
-            num = 16;
+            appearMax = 16;
         }
 
         SaveDataGlobal data = SaveDataManager.GetCurrentSaveData();
@@ -221,13 +221,13 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
                     break;
             }
 
-            if (num > max)
+            if (appearMax > max)
             {
-                num = max;
+                appearMax = max;
             }
         }
 
-        return num;
+        return appearMax;
     }
 
     //ボスのゲージの表示切り替え
@@ -293,21 +293,21 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
         //分
         int minute = (int)span.TotalMinutes;
 
-        int num = minute / 5;
+        int appearNum = minute / 5;
 
         //回数
-        if (num <= 0)
+        if (appearNum <= 0)
         {
             return;
         }
 
         //上限数確認して回数を制限
-        if (num > appearLimitNum)
+        if (appearNum > appearLimitNum)
         {
-            num = appearLimitNum;
+            appearNum = appearLimitNum;
         }
 
-        for (int i = 0; i < num; ++i)
+        for (int i = 0; i < appearNum; ++i)
         {
             ExecAppearEnemy(false);
         }
@@ -380,12 +380,12 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
                     break;
                 case BaseObject.eType.Gimmick:
                     {
-                        BaseGimmick food = SingletonMonoBehaviour<BactManager>.Instance.CreateGimmick((BaseGimmick.eGimmickType)bactData.Type);
-                        food.Pos = bactData.Pos;
-                        food.HP = bactData.Hp;
-                        food.MAXHP = bactData.MaxHp;
-                        food.Onaka = bactData.Onaka;
-                        food.EnableAppearEffect = false;
+                        BaseGimmick gimmick = SingletonMonoBehaviour<BactManager>.Instance.CreateGimmick((BaseGimmick.eGimmickType)bactData.Type);
+                        gimmick.Pos = bactData.Pos;
+                        gimmick.HP = bactData.Hp;
+                        gimmick.MAXHP = bactData.MaxHp;
+                        gimmick.Onaka = bactData.Onaka;
+                        gimmick.EnableAppearEffect = false;
                     }
                     break;
             }
@@ -465,10 +465,10 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
         {
             return;
         }
-        InuBact b = SingletonMonoBehaviour<BactManager>.Instance.CreateInuBact();
-        b.SetBactType( type);
-        b.EnableAppearEffect = enableApperEff;
-        b.Pos = pos;
+        InuBact inu = SingletonMonoBehaviour<BactManager>.Instance.CreateInuBact();
+        inu.SetBactType( type);
+        inu.EnableAppearEffect = enableApperEff;
+        inu.Pos = pos;
     }
 
     /// <summary>
@@ -1050,14 +1050,14 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
             case 11:
                 //クリア
                 {
-                    SaveDataGlobal d = SaveDataManager.GetCurrentSaveData();
-                    if( d != null && _timeAttackTimer )
+                    SaveDataGlobal data = SaveDataManager.GetCurrentSaveData();
+                    if( data != null && _timeAttackTimer )
                     {
-                        d.TimeAttackCurrentPhase = 0;
+                        data.TimeAttackCurrentPhase = 0;
                         //ハイスコア
-                        if( _timeAttackTimer.GetTimeSec() < d.TimeAttackBestTime )
+                        if( _timeAttackTimer.GetTimeSec() < data.TimeAttackBestTime )
                         {
-                            d.TimeAttackBestTime = _timeAttackTimer.GetTimeSec();
+                            data.TimeAttackBestTime = _timeAttackTimer.GetTimeSec();
                         }
                     }
                     ExecSave();
@@ -1240,16 +1240,16 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
         }
 
         Vector3 center = new Vector3 (540, -280, 0);
-        int num = 5;
+        int greenNum = 5;
         float rad = Mathf.PI / 2.0f;
         Vector3 v = Vector3.zero;
-        for ( int i = 0 ; i < num ; ++i)
+        for ( int i = 0 ; i < greenNum ; ++i)
         {
             v = center;
             v.x += Mathf.Sin( rad ) * 320;
             v.y += Mathf.Cos( rad ) * 320;
             SetEnemy(InuBact.eInuType.Green, v, true );
-            rad += ( ( 180 / ( num - 1 ) ) * Mathf.Deg2Rad );
+            rad += ( ( 180 / ( greenNum - 1 ) ) * Mathf.Deg2Rad );
         }
         SetEnemy(InuBact.eInuType.White, center, true );
 
@@ -1295,12 +1295,12 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
         _enemyAppearTimer += Time.deltaTime;
 
         //菌数
-        int num = SingletonMonoBehaviour<BactManager>.Instance.GetNekoBactNum();
+        int nekoNum = SingletonMonoBehaviour<BactManager>.Instance.GetNekoBactNum();
         float addRate = 1.0f;
         float timeSpan = t_enemyAppearTimeSpan;
-        if ( num >= 50 )
+        if ( nekoNum >= 50 )
         {
-            addRate = ( num - 50 ) / 1000.0f;
+            addRate = ( nekoNum - 50 ) / 1000.0f;
             if (addRate >= 1.0f)
             {
                 addRate = 1.0f;
@@ -1327,16 +1327,16 @@ public class GameManager : SingletonMonoBehaviour<GameManager>
         int currentNekoNum = SingletonMonoBehaviour<BactManager>.Instance.GetNekoBactNum ();
         if ( currentNekoNum >= max )
         {
-            _friendenemyAppearTimer = 0.0f;
+            _friendAppearTimer = 0.0f;
             return;
         }
 
-        _friendenemyAppearTimer += Time.deltaTime * timeRate;
+        _friendAppearTimer += Time.deltaTime * timeRate;
 
-        if( t_friendAppearTimeSpan <= _friendenemyAppearTimer)
+        if( t_friendAppearTimeSpan <= _friendAppearTimer)
         {
             ExecAppearFriend(0.5f);
-            _friendenemyAppearTimer = 0.0f;
+            _friendAppearTimer = 0.0f;
         }
     }
     #endregion

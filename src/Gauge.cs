@@ -51,11 +51,11 @@ public class Gauge : MonoBehaviour
 		{
 			// Example: 30 of 120 on a bar that started 200 wide gives 50; a zero maximum leaves
 			// the width as it is.
-			float vec = _param / _maxParam * _startSize.x;
-			if( _gauge.sizeDelta.x != vec )
+			float width = _param / _maxParam * _startSize.x;
+			if( _gauge.sizeDelta.x != width )
 			{
 				Vector2 size = _gauge.sizeDelta;
-				size.x = vec;
+				size.x = width;
 				_gauge.sizeDelta = size;
 			}
 		}
