@@ -189,7 +189,7 @@ public class DrawNumber : MonoBehaviour
             isUseSign = true;
         }
 
-        int type_u = 0;
+        int spriteIndex = 0;
 
         for (int i = 0; i < length; ++i)
         {
@@ -203,11 +203,11 @@ public class DrawNumber : MonoBehaviour
                 switch (signType)
                 {
                     case SignType.Plus:
-                        type_u = (int)NumType.NUM_PLUS;
+                        spriteIndex = (int)NumType.NUM_PLUS;
                         break;
 
                     case SignType.Minus:
-                        type_u = (int)NumType.NUM_MINUS;
+                        spriteIndex = (int)NumType.NUM_MINUS;
                         break;
                 }
 
@@ -215,16 +215,16 @@ public class DrawNumber : MonoBehaviour
             }
             else if (i >= int_array.Length)
             {
-                type_u = 0;
+                spriteIndex = (int)NumType.NUM_0;
             }
             else
             {
-                type_u = (int)int_array[i];
+                spriteIndex = (int)int_array[i];
             }
 
             if (_numSprites != null)
             {
-                _numParams[i].SetImageSprite(_numSprites[type_u]);
+                _numParams[i].SetImageSprite(_numSprites[spriteIndex]);
             }
             _numParams[i].AnimationStart(type, new Vector3(offsetX, 0.0f, 0.0f), offsetPopTime);
             offsetX -= _oneNumWidth;

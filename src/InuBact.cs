@@ -322,9 +322,9 @@ public class InuBact : BaseBact
 		Transform parentTransform = SingletonMonoBehaviour<GameField>.Instance.GetFieldTransform();
 		if (parentTransform == null)						        return;
 
-		GameObject effect = Object.Instantiate(_rocketChildPrefab);
-		Common.SetParent2D(effect.transform, parentTransform);
-		BaseObject baseObj = effect.GetComponent<BaseObject>();
+		GameObject rocket = Object.Instantiate(_rocketChildPrefab);
+		Common.SetParent2D(rocket.transform, parentTransform);
+		BaseObject baseObj = rocket.GetComponent<BaseObject>();
 		if (baseObj)
 		{
 			baseObj.Pos = _pos;
@@ -355,9 +355,9 @@ public class InuBact : BaseBact
 		Transform parentTransform = SingletonMonoBehaviour<GameField>.Instance.GetFieldTransform();
 		if (parentTransform == null)						        return;
 
-		GameObject effect = Object.Instantiate(_laserPrefab);
-		Common.SetParent2D(effect.transform, parentTransform);
-		BaseObject baseObj = effect.GetComponent<BaseObject>();
+		GameObject laser = Object.Instantiate(_laserPrefab);
+		Common.SetParent2D(laser.transform, parentTransform);
+		BaseObject baseObj = laser.GetComponent<BaseObject>();
 		if (baseObj)
 		{
 			baseObj.Pos = _pos;

@@ -124,7 +124,7 @@ public class NekoBact : BaseBact {
 
 		if ( _mainImage ) {
 			_mainImage.color = new Color( 1.0f, 1.0f, 1.0f, 1.0f );
-			_mainImage.sprite = _sprites[ 0 ];
+			_mainImage.sprite = _sprites[ (int)eBactType.Normal ];
 		}
 
 		_onaka = 0;
@@ -436,7 +436,7 @@ public class NekoBact : BaseBact {
 		}
 
 		// 同じ場所にターゲットが複数ある場合は、リストの先頭にある要素を選択する
-		float len2 = float.MaxValue;
+		float minDist = float.MaxValue;
 		cnt = -1;
 		BaseGimmick gimmick = null;
 		for ( int i = 0; i < objArr.Length; i++ ) {
@@ -459,9 +459,9 @@ public class NekoBact : BaseBact {
 					}
 				}
 			}
-			float len2_2 = ( _pos - objArr[ i ].Pos ).sqrMagnitude;
-			if ( len2_2 < len2 ) {
-				len2 = len2_2;
+			float dist = ( _pos - objArr[ i ].Pos ).sqrMagnitude;
+			if ( dist < minDist ) {
+				minDist = dist;
 				cnt = i;
 			}
 		}
@@ -479,15 +479,15 @@ public class NekoBact : BaseBact {
 		List<InuBact> inuBactList = SingletonMonoBehaviour<BactManager>.Instance.GetInuBactList();
 
 		// 同じ場所にターゲットが複数ある場合は、リストの先頭にある要素を選択する
-		float tempLen = float.MaxValue;
+		float minDist = float.MaxValue;
 		int nearestIndex = -1;
 		for ( int i = 0; i < inuBactList.Count; i++ ) {
 			if ( inuBactList[i] == null ) {
 				continue;
 			}
-			float tempLen2 = ( _pos - inuBactList[i].Pos ).sqrMagnitude;
-			if ( tempLen2 < tempLen ) {
-				tempLen = tempLen2;
+			float dist = ( _pos - inuBactList[i].Pos ).sqrMagnitude;
+			if ( dist < minDist ) {
+				minDist = dist;
 				nearestIndex = i;
 			}
 		}

@@ -105,13 +105,13 @@ public class ParticleManager : SingletonMonoBehaviour<ParticleManager>
             return null;
         }
 
-        if(_particlePrefab.Length <= (int)type)
+        if(_particlePrefab.Length <= typeIndex)
         {
             return null;
         }
 
         //ないなら作る
-        obj = Instantiate(_particlePrefab[(int)type]);
+        obj = Instantiate(_particlePrefab[typeIndex]);
         SetField(obj.transform, pos, scale);
 
         _listsCreateParticles[typeIndex].Add(obj);
