@@ -109,10 +109,10 @@ public class GimmickBomb : BaseGimmick
             if (SingletonMonoBehaviour<BactManager>.Instance) {
                 SingletonMonoBehaviour<BactManager>.Instance.RemoveGimmick(this);
             }
-            int num = (int)_onaka;
+            int nekoNum = (int)_onaka;
 
             NekoBact neko = null;
-            for (int i = 0; i < num; i++) {
+            for (int i = 0; i < nekoNum; i++) {
                 neko = SingletonMonoBehaviour<BactManager>.Instance.CreateNekoBact(true);
                 if (neko) {
                     neko.Pos = _pos;

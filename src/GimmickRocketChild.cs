@@ -62,8 +62,6 @@ public class GimmickRocketChild : BaseGimmick
 
         List<InuBact> inuList = SingletonMonoBehaviour<BactManager>.Instance.GetInuBactList();
 
-        Vector3 defPos;
-        defPos = Vector3.zero;
         float minDist = float.MaxValue;
         int targetIndex = -1;
         for (int i = 0; i < inuList.Count; i++) {
@@ -107,11 +105,11 @@ public class GimmickRocketChild : BaseGimmick
                     Vector3 myPos = Pos;
                     Vector3 targetVec = targetPos - myPos;
 
-                    float targetMoveDir = Mathf.Atan2(_move.y, _move.x) * Mathf.Rad2Deg;
-                    float targetTargetDir = Mathf.Atan2(targetVec.y, targetVec.x) * Mathf.Rad2Deg;
-                    float deltaAngle = Mathf.DeltaAngle(targetMoveDir, targetTargetDir);
+                    float moveDir = Mathf.Atan2(_move.y, _move.x) * Mathf.Rad2Deg;
+                    float targetDir = Mathf.Atan2(targetVec.y, targetVec.x) * Mathf.Rad2Deg;
+                    float deltaAngle = Mathf.DeltaAngle(moveDir, targetDir);
 
-                    _direction = targetMoveDir;
+                    _direction = moveDir;
 
                     float turnValue = 180.0f * Time.deltaTime;
                     if (Mathf.Abs(deltaAngle) < turnValue) {

@@ -105,11 +105,11 @@ public class GimmickRocketInu : BaseGimmick
                 Vector3 myPos = Pos;
                 Vector3 targetVec = targetPos - myPos;
 
-                float targetMoveDir = Mathf.Atan2(_move.y, _move.x) * Mathf.Rad2Deg;
-                float targetTargetDir = Mathf.Atan2(targetVec.y, targetVec.x) * Mathf.Rad2Deg;
-                float deltaAngle = Mathf.DeltaAngle(targetMoveDir, targetTargetDir);
+                float moveDir = Mathf.Atan2(_move.y, _move.x) * Mathf.Rad2Deg;
+                float targetDir = Mathf.Atan2(targetVec.y, targetVec.x) * Mathf.Rad2Deg;
+                float deltaAngle = Mathf.DeltaAngle(moveDir, targetDir);
 
-                _direction = targetMoveDir;
+                _direction = moveDir;
 
                 float turnValue = 180.0f * Time.deltaTime;
                 if (Mathf.Abs(deltaAngle) < turnValue) {
@@ -127,8 +127,8 @@ public class GimmickRocketInu : BaseGimmick
 
                 if ((_pos - _target.transform.localPosition).sqrMagnitude < 48.0f * 48.0f) {
                     if (SingletonMonoBehaviour<BactManager>.Instance) {
-                        Vector2 toPos = Vector2.zero;
-                        Vector2 toTarget = Vector2.zero;
+                        Vector2 selfPos = Vector2.zero;
+                        Vector2 nekoPos = Vector2.zero;
                         List<NekoBact> nekoList = SingletonMonoBehaviour<BactManager>.Instance.GetNekoBactList();
                         if (nekoList != null) {
                             for (int i = nekoList.Count - 1; i >= 0; i--) {
@@ -136,9 +136,9 @@ public class GimmickRocketInu : BaseGimmick
                                     continue;
                                 }
                                 if (IsHitOther(nekoList[i], 48.0f)) {
-                                    toPos = new Vector2(_pos.x, _pos.y);
-                                    toTarget = new Vector2(nekoList[i].Pos.x, nekoList[i].Pos.y);
-                                    if ((toPos - toTarget).sqrMagnitude < 96.0f * 96.0f) {
+                                    selfPos = new Vector2(_pos.x, _pos.y);
+                                    nekoPos = new Vector2(nekoList[i].Pos.x, nekoList[i].Pos.y);
+                                    if ((selfPos - nekoPos).sqrMagnitude < 96.0f * 96.0f) {
                                         nekoList[i].AddDamage(5);
                                     }
                                 }

@@ -32,8 +32,7 @@ public class GimmickTimeAttack : BaseGimmick
 	/// </summary>
 	protected override void Start ()
 	{
-		Vector3 pos = new Vector3(540, -960);
-		Pos = pos;
+		Pos = new Vector3(540, -960);
 
 		//========
 		// 基底クラス側の呼び出し
@@ -111,8 +110,8 @@ public class GimmickTimeAttack : BaseGimmick
         {
 			UpdateScaleAnim(0.12f);
 			
-			Vector3 pos2 = new Vector3(_pos.x + (UnityEngine.Random.value*16.0f - 8.0f), _pos.y + (UnityEngine.Random.value*16.0f - 8.0f), 0.0f);
-			transform.localPosition = pos2;
+			Vector3 shakePos = new Vector3(_pos.x + (UnityEngine.Random.value*16.0f - 8.0f), _pos.y + (UnityEngine.Random.value*16.0f - 8.0f), 0.0f);
+			transform.localPosition = shakePos;
 			
 			_timer += Time.deltaTime;
 			if (_timer > 3.0f)
@@ -178,8 +177,8 @@ public class GimmickTimeAttack : BaseGimmick
 			{
 				for (int i = 0; i < 8; ++i)
 				{
-					Vector3 pos2 = new Vector3(UnityEngine.Random.value*1080.0f, UnityEngine.Random.value*-1920.0f);
-					SingletonMonoBehaviour<ParticleManager>.Instance.Emit(ParticleManager.eType.EnemyDead, pos2, 2.0f);
+					Vector3 effectPos = new Vector3(UnityEngine.Random.value*1080.0f, UnityEngine.Random.value*-1920.0f);
+					SingletonMonoBehaviour<ParticleManager>.Instance.Emit(ParticleManager.eType.EnemyDead, effectPos, 2.0f);
 				}
 			}
 			
@@ -220,14 +219,14 @@ public class GimmickTimeAttack : BaseGimmick
         }
 		case 5:
         {
-			float s = _timer*10.0f;
+			float scale = _timer*10.0f;
 			float alpha = 1.0f - _timer;
 			if (alpha < 0.0f)
 			{
 				alpha = 0.0f;
 			}
 
-			transform.localScale = new Vector3(s, s, s);
+			transform.localScale = new Vector3(scale, scale, scale);
 			
 			if (_mainImage)
 			{
