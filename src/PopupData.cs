@@ -12,7 +12,7 @@ public class PopupData : Popup
   [SerializeField] protected Text _textBoss;     // ボスベストタイム
   [SerializeField] protected Text _textNeko;    // 累計ねこ細菌発生回数.
   
-  protected Popup _isCreatePop = null;            //!< 製作ポップアップ.
+  protected Popup _createPop = null;            //!< 製作ポップアップ.
 
   protected NekoFood.eFoodType _currentSelect;
 

@@ -11,7 +11,7 @@ public class PopupFood : Popup
   [SerializeField] protected UnityEngine.UI.Text[] _textNoReleased; //!< 未開発表示テキスト
   [SerializeField] protected UnityEngine.UI.Text _textCurrentNP;    //!< プレイヤーが今保持しているNPを表示するテキスト
 
-  protected Popup _isCreatePop = null;            //!< 製作ポップアップ.
+  protected Popup _createPop = null;            //!< 製作ポップアップ.
 
   protected NekoFood.eFoodType _currentSelect;
 
@@ -21,20 +21,20 @@ public class PopupFood : Popup
   private void SetNPText()
   {
     if (_textFoodNp == null) { return; }
-    if (_textFoodNp.Length < 10) { return; }
+    if (_textFoodNp.Length < (int)NekoFood.eFoodType.MAX) { return; }
 
     NekoFood.eFoodType type = NekoFood.eFoodType.Lv1;
     BaseObject.eReleaseMode enable_release = BaseObject.eReleaseMode.Unknown;
 
-    for (int i = 0; i < 10; ++i)
+    for (int i = 0; i < (int)NekoFood.eFoodType.MAX; ++i)
 		{
       type = (NekoFood.eFoodType)i;
       enable_release = NekoFood.IsReleaseFood(type);
 
-      bool flag = false;
-      if (enable_release == BaseObject.eReleaseMode.Release) { flag = true; }
+      bool is_released = false;
+      if (enable_release == BaseObject.eReleaseMode.Release) { is_released = true; }
 
-      _textFoodNp[i].text = NekoFood.GetCost(type, flag) + " NP";
+      _textFoodNp[i].text = NekoFood.GetCost(type, is_released) + " NP";
     }
   }
 
@@ -86,20 +86,20 @@ public class PopupFood : Popup
   /// </summary>
   private void UpdateCreatePop()
   {
-    if (_isCreatePop)
+    if (_createPop)
     {
-      if (_isCreatePop.IsClose())
+      if (_createPop.IsClose())
       {
-        if (_isCreatePop.GetResult() == Popup.PopResult.Yes)
+        if (_createPop.GetResult() == Popup.PopResult.Yes)
         {
           SaveDataGlobal save_data = SaveDataManager.GetCurrentSaveData();
           if (save_data != null)
           {
             BaseObject.eReleaseMode enable_release = NekoFood.IsReleaseFood(_currentSelect);
-            bool flag = false;
-            if (enable_release == BaseObject.eReleaseMode.Release) { flag = true; }
+            bool is_released = false;
+            if (enable_release == BaseObject.eReleaseMode.Release) { is_released = true; }
 
-            save_data.NekoPoint -= NekoFood.GetCost(_currentSelect, flag);
+            save_data.NekoPoint -= NekoFood.GetCost(_currentSelect, is_released);
             save_data.ListReleaseFood.Add((int)_currentSelect);
           }
 
@@ -134,7 +134,7 @@ public class PopupFood : Popup
           ForceClose(false);
         }
 
-        _isCreatePop = null;
+        _createPop = null;
       }
     }
   }
@@ -145,9 +145,9 @@ public class PopupFood : Popup
   private void UpdateButtonFromNP()
   {
     if (_buttons == null) { return; }
-    if (_buttons.Length < 10) { return; }
+    if (_buttons.Length < (int)NekoFood.eFoodType.MAX) { return; }
     if (_textNoReleased == null) { return; }
-    if (_textNoReleased.Length < 10) { return; }
+    if (_textNoReleased.Length < (int)NekoFood.eFoodType.MAX) { return; }
 
     SaveDataGlobal save_data = SaveDataManager.GetCurrentSaveData();
     if (save_data == null) { return; }
@@ -156,13 +156,13 @@ public class PopupFood : Popup
 
     NekoFood.eFoodType type = NekoFood.eFoodType.Lv1;
 
-    for (int i = 0; i < 10; ++i)
+    for (int i = 0; i < (int)NekoFood.eFoodType.MAX; ++i)
 		{
       type = (NekoFood.eFoodType)i;
       BaseObject.eReleaseMode enable_release = NekoFood.IsReleaseFood(type);
 
-      bool flag = false;
-      if (enable_release == BaseObject.eReleaseMode.Release) { flag = true; }
+      bool is_released = false;
+      if (enable_release == BaseObject.eReleaseMode.Release) { is_released = true; }
 
       switch (enable_release)
       {
@@ -197,7 +197,7 @@ public class PopupFood : Popup
       }
       else
       {
-        long cost = NekoFood.GetCost(type, flag);//リリースに必要なNPをフラグによって取得
+        long cost = NekoFood.GetCost(type, is_released);//リリースに必要なNPをフラグによって取得
         //必要なNPと所持NPを比較
         if (cost <= have_np)//所持しているNPがリリースに必要なNP以上の場合
         {
@@ -278,7 +278,7 @@ public class PopupFood : Popup
 
     if (enable_set == BaseObject.eReleaseMode.Ready)//エサが開発可能状態なら
     {
-      _isCreatePop = SingletonMonoBehaviour<PopupManager>.Instance.OpenPopup("「" + NekoFood.GetFoodNameText(_currentSelect) + "」\nを開発しますか？"
+      _createPop = SingletonMonoBehaviour<PopupManager>.Instance.OpenPopup("「" + NekoFood.GetFoodNameText(_currentSelect) + "」\nを開発しますか？"
 
           , PopButtonType.YesNo, 0.0f);
 

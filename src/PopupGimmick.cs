@@ -11,7 +11,7 @@ public class PopupGimmick : Popup
   [SerializeField] protected UnityEngine.UI.Text[] _textNoReleased;          //!< 未開発表示テキスト
   [SerializeField] protected UnityEngine.UI.Text _textCurrentNP;          //!< プレイヤーが今保持しているNPを表示するテキスト
 
-  protected Popup _isCreatePop = null;            //!< 製作ポップアップ.
+  protected Popup _createPop = null;            //!< 製作ポップアップ.
 
   protected BaseGimmick.eGimmickType _currentSelect;
 
@@ -21,20 +21,20 @@ public class PopupGimmick : Popup
   private void SetNPText()
   {
     if (_textGimmickNp == null) { return; }
-    if (_textGimmickNp.Length < 7) { return; }
+    if (_textGimmickNp.Length < (int)BaseGimmick.eGimmickType.MAX) { return; }
 
     BaseGimmick.eGimmickType type = BaseGimmick.eGimmickType.Nabe;
     BaseObject.eReleaseMode enable_release = BaseObject.eReleaseMode.Unknown;
 
-    for (int i = 0; i < 7; ++i)
+    for (int i = 0; i < (int)BaseGimmick.eGimmickType.MAX; ++i)
 		{
       type = (BaseGimmick.eGimmickType)i;
       enable_release = BaseGimmick.IsReleaseGimmick(type);
 
-      bool flag = false;
-      if (enable_release == BaseObject.eReleaseMode.Release) { flag = true; }
+      bool is_released = false;
+      if (enable_release == BaseObject.eReleaseMode.Release) { is_released = true; }
 
-      _textGimmickNp[i].text = BaseGimmick.GetCost(type, flag) + " NP";
+      _textGimmickNp[i].text = BaseGimmick.GetCost(type, is_released) + " NP";
     }
   }
 
@@ -73,20 +73,20 @@ public class PopupGimmick : Popup
   /// </summary>
   private void UpdateCreatePop()
   {
-    if (_isCreatePop)
+    if (_createPop)
     {
-      if (_isCreatePop.IsClose())
+      if (_createPop.IsClose())
       {
-        if (_isCreatePop.GetResult() == Popup.PopResult.Yes)
+        if (_createPop.GetResult() == Popup.PopResult.Yes)
         {
           SaveDataGlobal save_data = SaveDataManager.GetCurrentSaveData();
           if (save_data != null)
           {
             BaseObject.eReleaseMode enable_release = BaseGimmick.IsReleaseGimmick(_currentSelect);
-            bool flag = false;
-            if (enable_release == BaseObject.eReleaseMode.Release) { flag = true; }
+            bool is_released = false;
+            if (enable_release == BaseObject.eReleaseMode.Release) { is_released = true; }
 
-            save_data.NekoPoint -= BaseGimmick.GetCost(_currentSelect, flag);
+            save_data.NekoPoint -= BaseGimmick.GetCost(_currentSelect, is_released);
             save_data.ListReleaseGimmick.Add((int)_currentSelect);
           }
 
@@ -120,7 +120,7 @@ public class PopupGimmick : Popup
           ForceClose(false);
         }
 
-        _isCreatePop = null;
+        _createPop = null;
       }
     }
   }
@@ -130,9 +130,9 @@ public class PopupGimmick : Popup
   private void UpdateButtonFromNP()
   {
     if (_buttons == null) { return; }
-    if (_buttons.Length < 7) { return; }
+    if (_buttons.Length < (int)BaseGimmick.eGimmickType.MAX) { return; }
     if (_textNoReleased == null) { return; }
-    if (_textNoReleased.Length < 7) { return; }
+    if (_textNoReleased.Length < (int)BaseGimmick.eGimmickType.MAX) { return; }
 
     SaveDataGlobal save_data = SaveDataManager.GetCurrentSaveData();
     if (save_data == null) { return; }
@@ -141,13 +141,13 @@ public class PopupGimmick : Popup
 
     BaseGimmick.eGimmickType type = BaseGimmick.eGimmickType.Nabe;
     
-    for(int i=0;i<7;++i)
+    for(int i=0;i<(int)BaseGimmick.eGimmickType.MAX;++i)
 		{
       type =(BaseGimmick.eGimmickType)i;
       BaseObject.eReleaseMode enable_release = BaseGimmick.IsReleaseGimmick(type);
 
-      bool flag = false;
-      if (enable_release == BaseObject.eReleaseMode.Release) { flag = true; }
+      bool is_released = false;
+      if (enable_release == BaseObject.eReleaseMode.Release) { is_released = true; }
 
       switch (enable_release)
       {
@@ -182,7 +182,7 @@ public class PopupGimmick : Popup
       }
       else
       {
-        long cost = BaseGimmick.GetCost(type, flag);//リリースに必要なNPをフラグによって取得
+        long cost = BaseGimmick.GetCost(type, is_released);//リリースに必要なNPをフラグによって取得
         //必要なNPと所持NPを比較
         if (cost <= have_np)//所持しているNPがリリースに必要なNP以上の場合
         {
@@ -198,7 +198,7 @@ public class PopupGimmick : Popup
     
     if (save_data.TimeAttackCurrentPhase != 0)
 		{
-      _buttons[6].interactable = false;
+      _buttons[(int)BaseGimmick.eGimmickType.TimeAttack].interactable = false;
 
     }
   }
@@ -274,7 +274,7 @@ public class PopupGimmick : Popup
 
     if (enable_set== BaseObject.eReleaseMode.Ready)//ギミックが開発可能状態なら
     {
-      _isCreatePop = SingletonMonoBehaviour<PopupManager>.Instance.OpenPopup("" + "「" + BaseGimmick.GetGimmickNameText(_currentSelect) + "」" + "\nを開発しますか？"
+      _createPop = SingletonMonoBehaviour<PopupManager>.Instance.OpenPopup("" + "「" + BaseGimmick.GetGimmickNameText(_currentSelect) + "」" + "\nを開発しますか？"
         
         , PopButtonType.YesNo, 0.0f);
     }

@@ -47,17 +47,17 @@ public class PopupGimmickDescription : Popup
     base.ButtonPushYES();//継承元を動作
 
     BaseObject.eReleaseMode enable_release = BaseGimmick.IsReleaseGimmick(_setType);
-    bool flag = false;
-    if (enable_release == BaseObject.eReleaseMode.Release) { flag = true; }
+    bool is_released = false;
+    if (enable_release == BaseObject.eReleaseMode.Release) { is_released = true; }
     //SaveDataを取得
     SaveDataGlobal save_data = SaveDataManager.GetCurrentSaveData();
     if (save_data == null) { return; }
 
     long have_np = save_data.NekoPoint;//所持しているNPをlongで取得
-    int nec_np = BaseGimmick.GetCost(_setType, flag);
+    int nec_np = BaseGimmick.GetCost(_setType, is_released);
     if (nec_np > have_np) { return; }//必要なNPより所持しているNPが少ないなら即帰る
 
-    save_data.NekoPoint -= BaseGimmick.GetCost(_setType, flag);//必要コスト分をNPから減算する
+    save_data.NekoPoint -= BaseGimmick.GetCost(_setType, is_released);//必要コスト分をNPから減算する
 
     if (SingletonMonoBehaviour<BaseScene>.Instance)
     {

@@ -90,7 +90,7 @@ public class PopupManager : SingletonMonoBehaviour<PopupManager>
 
 
         // インスタンスを作成
-        GameObject go = GameObject.Instantiate(prefab) as GameObject;
+        GameObject go = GameObject.Instantiate(prefab);
 
         // 親設定
         Common.SetParent2D( go.transform, _canvasRoot.transform );
