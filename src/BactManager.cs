@@ -152,7 +152,11 @@ public class BactManager : SingletonMonoBehaviour<BactManager>
 				break;
 			}
 		}
-		Transform fieldTransform = GameField.Instance ? GameField.Instance.GetFieldTransform() : null;
+		if( GameField.Instance == null )
+		{
+			return null;
+		}
+		Transform fieldTransform = GameField.Instance.GetFieldTransform();
 		if( fieldTransform == null )
 		{
 			return null;
@@ -160,10 +164,6 @@ public class BactManager : SingletonMonoBehaviour<BactManager>
 		if( go == null )
 		{
 			if( _nekoBactPrefab == null )
-			{
-				return null;
-			}
-			if( GameField.Instance == null )
 			{
 				return null;
 			}
